@@ -1,0 +1,8 @@
+public enum GameState
+{
+    FreeMove,
+    Interacting,
+    Paused,
+    Dead,
+    Cinematic
+}

@@ -1,0 +1,5 @@
+public interface ISaveable
+{
+    object CaptureState();
+    void RestoreState(object state);
+}
