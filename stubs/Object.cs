@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        public virtual string name { get; set; }
         internal bool destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -171,6 +171,7 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();

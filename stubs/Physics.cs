@@ -128,6 +128,7 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
+        public override string ToString() => value.ToString();
 
         // Layer names get numbers in the order of their first use.
         public static int NameToLayer(string layerName)
