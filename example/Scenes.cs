@@ -253,6 +253,7 @@ public static class Scenes
         var o = new GameObject(name) { tag = tag, layer = LayerMask.NameToLayer(layer) };
         if (parent != null) o.transform.parent = parent.transform;
         o.transform.localPosition = position;
+        o.transform.localRotation = Quaternion.identity;
         built.Add(o);
         return o;
     }

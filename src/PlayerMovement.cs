@@ -24,7 +24,7 @@ public class PlayerMovement : MonoBehaviour
     private float horizontal;
     private float vertical;
     
-    int scroll = 1;
+    int scroll = 0;
 
     private PlayerHealth playerHealth;
     
