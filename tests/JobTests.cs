@@ -94,18 +94,15 @@ public class JobTests : Play
         Input.SetAxis("Vertical", 1);
         Wait(0.5f);
         Assert.Equal(3.5f, body.transform.position.z, 1);
-        Input.Press(KeyCode.LeftShift);
-        Wait(0.1f);
-        Assert.Equal(14f, Stats.speed);
-        Input.Release(KeyCode.LeftShift);
-        Wait(0.02f);
-        Assert.Equal(7f, Stats.speed);
-        Input.Press(KeyCode.LeftControl);
-        Wait(0.1f);
-        Assert.Equal(3f, Stats.speed);
-        Input.Release(KeyCode.LeftControl);
-        Wait(0.02f);
-        Assert.Equal(7f, Stats.speed);
+        foreach ((KeyCode key, float speed) in new[] { (KeyCode.LeftShift, 14f), (KeyCode.LeftControl, 3f) })
+        {
+            Input.Press(key);
+            Wait(0.1f);
+            Assert.Equal(speed, Stats.speed);
+            Input.Release(key);
+            Wait(0.02f);
+            Assert.Equal(7f, Stats.speed);
+        }
         Input.SetAxis("Vertical", 0);
         Input.SetAxis("Horizontal", 1);
         Wait(0.04f);
@@ -183,9 +180,7 @@ public class JobTests : Play
     public void Job10_DistanceAttack()
     {
         GameObject body = Choose("Archer");
-        Input.SetAxis("Mouse ScrollWheel", 1);
-        Wait(0.02f);
-        Input.SetAxis("Mouse ScrollWheel", 0);
+        Scroll(1);
         Assert.True(Stats.weapons[1]);
         Input.Press(KeyCode.Mouse1);
         Wait(0.1f);

@@ -46,6 +46,14 @@ public abstract class Play
         return field.GetValue(target);
     }
 
+    // One frame of the scroll wheel turned.
+    protected static void Scroll(float value)
+    {
+        Input.SetAxis("Mouse ScrollWheel", value);
+        Wait(0.02f);
+        Input.SetAxis("Mouse ScrollWheel", 0);
+    }
+
     protected static void Place(GameObject target, float x, float z) => target.transform.position = new Vector3(x, 1, z);
 
     // Rides the truck into the fantasy world and picks the class; returns the character's body.

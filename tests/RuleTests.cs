@@ -107,9 +107,7 @@ public class RuleTests : Play
         Choose("Archer");
         foreach ((float scroll, bool distance) in new[] { (1f, true), (1f, false), (-1f, true), (-1f, false) })
         {
-            Input.SetAxis("Mouse ScrollWheel", scroll);
-            Wait(0.02f);
-            Input.SetAxis("Mouse ScrollWheel", 0);
+            Scroll(scroll);
             Assert.Equal(new[] { !distance, distance }, Stats.weapons);
         }
     }
