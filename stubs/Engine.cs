@@ -114,7 +114,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; } = Engine.Step;
     }
 
-    public enum KeyCode { None, E, F, Q, Space, Escape, LeftShift, LeftControl, Mouse0, Mouse1 }
+    public enum KeyCode { E, F, Q, Space, Escape, LeftShift, LeftControl, Mouse0, Mouse1 }
 
     public static class Input
     {
@@ -157,7 +157,7 @@ namespace UnityEngine
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

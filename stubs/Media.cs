@@ -69,9 +69,9 @@ namespace UnityEngine
 
     public class ParticleSystem : Component, IFrameStep
     {
-        // For the host: how fast and how long each particle flies.
-        public float speed = 20f;
-        public float lifetime = 2f;
+        // How fast and how long each particle flies.
+        private const float speed = 20f;
+        private const float lifetime = 2f;
         private List<Flight> flights = new List<Flight>();
         private List<Particle> entered = new List<Particle>();
         private bool triggerEnabled;

@@ -243,8 +243,16 @@ namespace UnityEngine
         {
             MethodInfo method = Find(methodName);
             if (method == null || destroyed) return;
-            object result = method.Invoke(method.IsStatic ? null : this, method.GetParameters().Length == 1 ? new[] { argument } : null);
-            if (result is IEnumerator routine) StartCoroutine(routine);
+            try
+            {
+                object result = method.Invoke(method.IsStatic ? null : this, method.GetParameters().Length == 1 ? new[] { argument } : null);
+                if (result is IEnumerator routine) StartCoroutine(routine);
+            }
+            catch (TargetInvocationException e)
+            {
+                // As the engine does, a script's exception is logged and the frame goes on.
+                Console.Error.WriteLine(e.InnerException);
+            }
         }
     }
 

@@ -110,7 +110,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
         public Transform transform => collider.transform;
     }
 
@@ -118,7 +117,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct LayerMask
@@ -187,7 +185,7 @@ namespace UnityEngine
                 if (near <= far && near <= best)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { collider = c, distance = near };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return hitInfo.collider != null;
