@@ -97,9 +97,7 @@ namespace UnityEngine
             building = true;
             try { builder(); }
             finally { building = false; }
-            foreach (GameObject o in objects.Skip(first).ToArray())
-                foreach (MonoBehaviour script in o.components.OfType<MonoBehaviour>().ToArray())
-                    if (o.activeInHierarchy) script.Awaken();
+            foreach (GameObject o in objects.Skip(first).Where(o => o.transform.parent == null).ToArray()) o.Awaken();
         }
     }
 

@@ -97,7 +97,12 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) motion.z = 0;
             if (motion.magnitude == 0f) return;
             Collider own = GetComponent<Collider>();
-            var solids = Physics.Colliders().Where(c => own != null && !c.isTrigger && !own.isTrigger && !own.Related(c) && !own.Overlaps(c)).ToList();
+            if (own == null)
+            {
+                transform.position += motion;
+                return;
+            }
+            var solids = Physics.Colliders().Where(c => !c.isTrigger && !own.isTrigger && !own.Related(c) && !own.Overlaps(c)).ToList();
             int pieces = (int)Math.Ceiling(motion.magnitude / 0.25f);
             for (int i = 0; i < pieces; i++)
             {
