@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -66,7 +67,8 @@ public static class Program
     private static string Status()
     {
         string status = $"t={Time.time:0.00} scene={SceneManager.GetActiveScene().name}";
-        if (!GameController.instance) return status;
+        string cursor = Cursor.lockState == CursorLockMode.None ? " | cursor free" : "";
+        if (!GameController.instance) return status + cursor;
         status += " state=" + GameController.instance.state;
         var stats = UnityEngine.Object.FindObjectOfType<PlayerStats>();
         if (stats)
@@ -82,18 +84,28 @@ public static class Program
         if (screens.Length > 0) status += " | shows " + string.Join(", ", screens);
         var sound = UnityEngine.Object.FindObjectOfType<AudioManager>()?.GetComponent<AudioSource>().clip;
         if (sound) status += " | sound " + sound.name;
-        return status;
+        return status + cursor;
     }
 
-    // The object's state and each script's serialized fields, references by name.
+    // The object's state, the values of the engine's parts that the scripts set and each script's
+    // serialized fields, references by name.
     private static string Show(GameObject target)
     {
-        string text = $"{target.name}: active {target.activeInHierarchy}, position {target.transform.position}";
-        foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+        string text = $"{target.name}: active {target.activeInHierarchy}, position {target.transform.position}, rotation {target.transform.eulerAngles}";
+        foreach (Component part in target.GetComponents<Component>())
         {
-            var fields = script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField)));
-            text += $"\n  {script.GetType().Name}: " + string.Join(", ", fields.Select(f => f.Name + " = " + Format(f.GetValue(script))));
+            string values = part switch
+            {
+                Text t => "text = " + Format(t.text),
+                Slider s => $"value = {s.value}, maxValue = {s.maxValue}",
+                Image i => "sprite = " + Format(i.sprite),
+                AudioSource a => $"clip = {Format(a.clip)}, volume = {a.volume}, isPlaying = {a.isPlaying}",
+                Animator a => "state = " + Format(a.GetCurrentAnimatorStateInfo(0).name),
+                MonoBehaviour script => string.Join(", ", script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))).Select(f => f.Name + " = " + Format(f.GetValue(script)))),
+                _ => null
+            };
+            if (values != null) text += $"\n  {part.GetType().Name}: " + values;
         }
         return text;
     }

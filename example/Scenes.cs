@@ -19,9 +19,6 @@ public static class Scenes
         "KameHameHa", "BossHurt", "BossDead"
     };
 
-    // Every object that the last builder made, for the host to address by name.
-    public static List<GameObject> built = new List<GameObject>();
-
     public static void Register()
     {
         SceneManager.Register("Menu", BuildMenu);
@@ -29,15 +26,20 @@ public static class Scenes
         SceneManager.Register("Map", BuildMap);
     }
 
-    // The object of that name that the last scene holds, the active one first.
+    // The live object of that name: the newest active one; where none is active, the newest hidden
+    // one whose parent is active, then any other. NAME#2, NAME#3 and so on are the others, in that
+    // same order.
     public static GameObject Named(string name)
     {
-        return built.Where(o => o && o.name == name).OrderBy(o => o.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        string[] parts = name.Split('#');
+        int number = parts.Length == 2 && int.TryParse(parts[1], out int n) ? n : 1;
+        return Engine.Objects.Where(o => o.name == parts[0]).Reverse()
+            .OrderBy(o => o.activeInHierarchy ? 0 : o.transform.parent == null || o.transform.parent.gameObject.activeInHierarchy ? 1 : 2)
+            .ElementAtOrDefault(number - 1);
     }
 
     private static void BuildMenu()
     {
-        built.Clear();
         Add<GameStatus>(Obj("GameStatus"));
         Add<SceneLoader>(Obj("SceneLoader"));
     }
@@ -254,7 +256,6 @@ public static class Scenes
         if (parent != null) o.transform.parent = parent.transform;
         o.transform.localPosition = position;
         o.transform.localRotation = Quaternion.identity;
-        built.Add(o);
         return o;
     }
 

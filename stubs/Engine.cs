@@ -17,6 +17,9 @@ namespace UnityEngine
         private static List<Coroutine> coroutines = new List<Coroutine>();
         internal static long frames;
 
+        // For the host: every object that is alive, in the order they were made.
+        public static IEnumerable<GameObject> Objects => objects;
+
         // For the host: runs one frame of Start, FixedUpdate, physics, Update, agents and coroutines.
         public static void RunFrame()
         {

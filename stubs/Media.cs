@@ -33,7 +33,8 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string name;
+        // For the host: the state that plays, or null.
+        public string name { get; internal set; }
 
         public bool IsName(string name) => this.name == name;
     }

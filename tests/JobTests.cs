@@ -30,7 +30,7 @@ public class JobTests : Play
     {
         GameStatus first = GameStatus.Instance;
         SceneManager.LoadScene("Map");
-        Assert.True(O("GameStatus") == null);
+        Assert.Same(first.gameObject, O("GameStatus"));
         Assert.Same(first, GameStatus.Instance);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GameStatus>());
     }
@@ -358,10 +358,9 @@ public class JobTests : Play
             for (int i = 0; i < 3; i++) crystal.takeDamage(50);
         Wait(0.02f);
         Assert.True(crystals[0] == null && crystals[1] == null);
-        BabyDragonMob[] babies = UnityEngine.Object.FindObjectsOfType<BabyDragonMob>();
-        Assert.Equal(2, babies.Length);
-        Assert.Equal(-8f, babies[0].transform.position.x);
-        foreach (GameObject mob in new[] { babies[0].gameObject, babies[1].gameObject, O("RedDragon") }) Send(mob, "Disappear");
+        GameObject[] babies = { O("BabyDragon"), O("BabyDragon#2") };
+        Assert.Equal((8f, -8f), (babies[0].transform.position.x, babies[1].transform.position.x));
+        foreach (GameObject mob in new[] { babies[0], babies[1], O("RedDragon") }) Send(mob, "Disappear");
         Assert.False(Get<DragonBoss>("DragonBoss").alive);
         Assert.False(Get<AudioSource>("Music").isPlaying);
         Assert.False(Get<BossWall>("BossWall").isDragon);
