@@ -27,10 +27,17 @@ namespace UnityEngine
 
         internal bool Contains(Vector3 p) => p.x > Min.x && p.x < Max.x && p.y > Min.y && p.y < Max.y && p.z > Min.z && p.z < Max.z;
 
-        internal bool Related(Collider other)
+        // Colliders are one body where one lies on or below the other with no rigidbody of its own
+        // between them.
+        internal bool Related(Collider other) => Below(other) || other.Below(this);
+
+        private bool Below(Collider other)
         {
-            for (Transform t = transform; t != null; t = t.parent) if (t == other.transform) return true;
-            for (Transform t = other.transform; t != null; t = t.parent) if (t == transform) return true;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if (t == other.transform) return true;
+                if (t.GetComponent<Rigidbody>() != null) return false;
+            }
             return false;
         }
     }
@@ -88,7 +95,8 @@ namespace UnityEngine
 
         public Vector3 position => transform.position;
 
-        // Moves by its velocity in short pieces, so that a fast body stops at the first solid it meets.
+        // Moves by its velocity in short pieces, so that a fast body stops at the first solid it meets,
+        // or stays in one that it has met since the last step.
         internal void Move()
         {
             Vector3 motion = velocity * Time.deltaTime;
@@ -102,13 +110,9 @@ namespace UnityEngine
                 transform.position += motion;
                 return;
             }
-            var solids = Physics.Colliders().Where(c => !c.isTrigger && !own.isTrigger && !own.Related(c) && !own.Overlaps(c)).ToList();
+            var solids = Physics.Colliders().Where(c => !c.isTrigger && !own.isTrigger && !own.Related(c) && !Physics.Touching(own, c)).ToList();
             int pieces = (int)Math.Ceiling(motion.magnitude / 0.25f);
-            for (int i = 0; i < pieces; i++)
-            {
-                transform.position += motion / pieces;
-                if (solids.Any(c => own.Overlaps(c))) return;
-            }
+            for (int i = 0; i < pieces && !solids.Any(c => own.Overlaps(c)); i++) transform.position += motion / pieces;
         }
     }
 
@@ -148,6 +152,9 @@ namespace UnityEngine
         private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static IEnumerable<Collider> Colliders() => Engine.Live<Collider>().Where(c => c.Live);
+
+        // Whether the pair was told of its overlap at the last step.
+        internal static bool Touching(Collider a, Collider b) => touching.Contains((a, b)) || touching.Contains((b, a));
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, ~0);
 

@@ -198,12 +198,18 @@ public class JobTests : Play
         Place(body, 0, 20);
         body.transform.rotation = Quaternion.identity;
         Place(O("EnemyMelee"), 0, 36);
-        Send(body, "Attack");
-        Wait(0.2f);
-        Assert.Equal(65, Get<EnemyHealth>("EnemyMelee").currentHealth);
+        EnemyHealth health = Get<EnemyHealth>("EnemyMelee");
+        health.currentHealth = 1000;
         GameObject arrow = ((GameObject[])Field(body.GetComponent<PlayerDistanceAttack>(), "attackPrefab"))[0];
-        Assert.Same(O("EnemyMelee").transform, arrow.transform.parent);
-        Wait(1);
+        // The eleventh arrow is the first again, fired from where it returned, still held by the enemy.
+        for (int shot = 1; shot <= 11; shot++)
+        {
+            Send(body, "Attack");
+            Wait(0.2f);
+            Assert.Equal(1000 - 35 * shot, health.currentHealth);
+            Assert.Same(O("EnemyMelee").transform, arrow.transform.parent);
+            Wait(1);
+        }
         Assert.Equal(-900f, arrow.transform.position.z, 2);
     }
 

@@ -129,6 +129,20 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void ArrowHitsAnEnemyThatStepsOntoIt()
+    {
+        GameObject body = Choose("Archer");
+        Place(body, 0, 20);
+        body.transform.rotation = Quaternion.identity;
+        Send(body, "Attack");
+        GameObject arrow = ((GameObject[])Field(body.GetComponent<PlayerDistanceAttack>(), "attackPrefab"))[0];
+        // The enemy moves onto the flying arrow between two physics steps, as its agent would.
+        O("EnemyMelee").transform.position = arrow.transform.position + new Vector3(0, 0, 0.55f);
+        Wait(0.02f);
+        Assert.Equal(65, Get<EnemyHealth>("EnemyMelee").currentHealth);
+    }
+
+    [Fact]
     public void BossWallOrderMonkeyThenDragonThenKing()
     {
         Choose("Archer");
