@@ -153,7 +153,7 @@ namespace UnityEngine
 
         internal static IEnumerable<Collider> Colliders() => Engine.Live<Collider>().Where(c => c.Live);
 
-        // Whether the pair was told of its overlap at the last step.
+        // Whether the pair already overlapped at the last step.
         internal static bool Touching(Collider a, Collider b) => touching.Contains((a, b)) || touching.Contains((b, a));
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, ~0);
