@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[ExecuteAlways]
 public class PersistentGameObject : MonoBehaviour
 {
-    [ExecuteAlways] public string Id;
+    public string Id;
 
     [ContextMenu("Generate Id")]
     void GenerateId()

@@ -182,6 +182,7 @@ namespace UnityEngine
     }
 
     public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)]
     public class ExecuteAlways : Attribute { }
 
     public class TextArea : Attribute
