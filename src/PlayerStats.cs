@@ -51,7 +51,7 @@ public class PlayerStats : MonoBehaviour, ISaveable
         GetComponent<PlayerMeleeAttack>().Init();
         GetComponent<PlayerMovement>().Init();
 
-        GetComponent<AudioClip>();
+        GetComponent<AudioSource>();
         
         npcsAndEnemies.SetActive(true);
         

@@ -95,7 +95,13 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        // As the engine does, asking for a type that is neither a component nor an interface throws.
+        public T GetComponent<T>()
+        {
+            if (!typeof(T).IsInterface && !typeof(Component).IsAssignableFrom(typeof(T)))
+                throw new ArgumentException("GetComponent takes a component type or an interface, not " + typeof(T).Name);
+            return components.OfType<T>().FirstOrDefault();
+        }
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public bool TryGetComponent<T>(out T component)
