@@ -1,7 +1,7 @@
 /*
  * Shows one speaker's lines in a canvas box. StartDialogue loads all the sentences into a queue
  * and shows the first one, and each F press shows the next. When the queue is empty, the box
- * closes and the game returns to free movement.
+ * closes and an interaction returns to free movement; any other game state stays.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -80,7 +80,7 @@ public class DialogueManager : MonoBehaviour
     {
         dialogueCanvas.SetActive(false);
 
-        if(GameController.instance){
+        if(GameController.instance && GameController.instance.state == GameState.Interacting){
             GameController.instance.state = GameState.FreeMove;
         }
         

@@ -127,6 +127,7 @@ public class JobTests : Play
     public void Job07_Pause()
     {
         Press(KeyCode.Escape);
+        Press(KeyCode.F);
         Assert.Equal(GameState.Paused, State);
         Assert.True(O("PauseMenu").activeSelf);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
