@@ -122,7 +122,16 @@ public class EnemyHealth : MonoBehaviour, IDamageable, ISaveable
         if(currentHealth <= 0)
         {
             //Kill this thing
+            isDead = true;
             transform.position = GameController.instance.deathPos.position;
+        }
+        else if(isDead)
+        {
+            //Bring it back from its death
+            isDead = false;
+            healthBar.SetActive(true);
+            anim.SetBool("death", false);
+            GetComponent<Rigidbody>().constraints &= ~RigidbodyConstraints.FreezePosition;
         }
         
     }

@@ -460,6 +460,18 @@ public class JobTests : Play
         Send(body, "GenerateId");
         Assert.NotEqual(id, saved.Id);
         Assert.True(System.Guid.TryParse(saved.Id, out _));
+
+        // An enemy killed, then given back a save from when it lived, can be hurt again.
+        GameObject enemy = O("EnemyMelee");
+        object alive = enemy.GetComponent<PersistentGameObject>().CaptureState();
+        EnemyHealth health = enemy.GetComponent<EnemyHealth>();
+        health.takeDamage(100);
+        Wait(4.1f);
+        enemy.GetComponent<PersistentGameObject>().RestoreState(alive);
+        health.takeDamage(30);
+        Assert.Equal(70, health.currentHealth);
+        Assert.True(O("EnemyMeleeHealthBar").activeSelf);
+        Assert.Equal(RigidbodyConstraints.None, enemy.GetComponent<Rigidbody>().constraints & RigidbodyConstraints.FreezePosition);
     }
 
     [Fact]
