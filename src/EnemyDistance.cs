@@ -92,8 +92,8 @@ public class EnemyDistance : MonoBehaviour, ISaveable
 
     void Shoot()
     {
-        Instantiate(arrow.gameObject, shootPoint.position, Quaternion.identity);
-        arrow.damage = dmg;
+        ArrowScript shot = Instantiate(arrow, shootPoint.position, Quaternion.identity);
+        shot.damage = dmg;
         efect.SetActive(false);
     }
 

@@ -288,10 +288,11 @@ public class JobTests : Play
         Assert.True(O("CastEffect").activeSelf);
         Assert.Equal(180f, enemy.transform.eulerAngles.y, 0);
         Random.InitState(6);
+        Field(enemy.GetComponent<EnemyDistance>(), "dmg", 20);
         Send(enemy, "Shoot");
         Assert.Equal("Electricity", Sound);
         Wait(1.5f);
-        Assert.Equal(90, Health.currentHealth);
+        Assert.Equal(80, Health.currentHealth);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<ArrowScript>());
         Place(body, 20, 47);
         Wait(0.5f);
