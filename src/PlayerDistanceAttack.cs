@@ -119,7 +119,7 @@ public class PlayerDistanceAttack : MonoBehaviour
         attackPrefab[nextPrefab].SetActive(true);
         attackPrefab[nextPrefab].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
         attackPrefab[nextPrefab].transform.position = attackPoint.position;
-        attackPrefab[nextPrefab].transform.rotation = Quaternion.Euler(transform.forward);
+        attackPrefab[nextPrefab].transform.rotation = Quaternion.LookRotation(transform.forward);
 
         if (attackPrefab[nextPrefab].TryGetComponent(out ArrowDistanceAttack arrow))
         {
