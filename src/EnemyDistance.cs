@@ -53,7 +53,7 @@ public class EnemyDistance : MonoBehaviour, ISaveable
     {
         target = new Vector3(player.transform.position.x, player.transform.position.y, player.transform.position.z);
 
-        posEnemy = Vector3.MoveTowards(rb.position, -target, velocity * Time.deltaTime);
+        posEnemy = Vector3.MoveTowards(rb.position, target, velocity * Time.deltaTime);
 
         distance = Vector3.Distance(target, posEnemy);
 

@@ -81,7 +81,7 @@ public class PlayerMeleeAttack : MonoBehaviour
             IDamageable enemyDamageable = enemy.transform.GetComponent<IDamageable>();
             if (enemyDamageable == null)
             {
-                return;
+                continue;
             }
             
             audioVariable.clip = playerStats.audioMelee;

@@ -177,7 +177,7 @@ public class PlayerMovement : MonoBehaviour
             playerStats.anim.SetBool("RunShift", true);
             ProcessSprint();
         }
-        else if(Input.GetKeyUp(KeyCode.LeftShift))
+        else if(Input.GetKey(KeyCode.LeftShift) || Input.GetKeyUp(KeyCode.LeftShift))
         {
             audioRun.enabled = false;
             audioRun.loop = false;
