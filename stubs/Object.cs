@@ -102,6 +102,7 @@ namespace UnityEngine
                 throw new ArgumentException("GetComponent takes a component type or an interface, not " + typeof(T).Name);
             return components.OfType<T>().FirstOrDefault();
         }
+
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public bool TryGetComponent<T>(out T component)
