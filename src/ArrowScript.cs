@@ -21,8 +21,7 @@ public class ArrowScript : MonoBehaviour
         rb = GetComponent<Rigidbody>();
         // Normalizing before scaling keeps the speed at 13 units per second whatever the starting
         // distance.
-        Vector3 result = (player.transform.position - transform.position).normalized * velocity;
-        rb.velocity = new Vector3(result.x, result.y, result.z);
+        rb.velocity = (player.transform.position - transform.position).normalized * velocity;
         transform.LookAt(player.transform);
         
     }

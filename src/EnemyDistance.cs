@@ -51,7 +51,7 @@ public class EnemyDistance : MonoBehaviour, ISaveable
 
     void HandleUpdate()
     {
-        target = new Vector3(player.transform.position.x, player.transform.position.y, player.transform.position.z);
+        target = player.transform.position;
 
         posEnemy = Vector3.MoveTowards(rb.position, target, velocity * Time.deltaTime);
 

@@ -44,7 +44,7 @@ public class Frog : MonoBehaviour
                 anim.SetBool("Run", true);
                 agent.speed = 13.75f;
                 agent.SetDestination(target.transform.position);
-                transform.LookAt(new Vector3(target.transform.position.x, target.transform.position.y, target.transform.position.z));
+                transform.LookAt(target.transform.position);
             }
             else
             {
