@@ -42,12 +42,10 @@ public class PlayerMeleeAttack : MonoBehaviour
     
     public void handleUpdate()
     {
-        AnimatorStateInfo leftAttack = playerStats.anim.GetCurrentAnimatorStateInfo(0);
-        bool isLeftPlaying = leftAttack.IsName("LeftFist");
-        AnimatorStateInfo rightAttack = playerStats.anim.GetCurrentAnimatorStateInfo(0);
-        bool isRightPlaying = rightAttack.IsName("RightFist");
-        AnimatorStateInfo CrossAttack = playerStats.anim.GetCurrentAnimatorStateInfo(0);
-        bool isCrossPlaying = CrossAttack.IsName("CrossPunch");
+        AnimatorStateInfo attackState = playerStats.anim.GetCurrentAnimatorStateInfo(0);
+        bool isLeftPlaying = attackState.IsName("LeftFist");
+        bool isRightPlaying = attackState.IsName("RightFist");
+        bool isCrossPlaying = attackState.IsName("CrossPunch");
         if (playerStats.weapons[0] && !isLeftPlaying && !isRightPlaying && !isCrossPlaying)
         {
             weaponSelected.sprite = meleeAttackSprite;

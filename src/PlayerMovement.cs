@@ -73,9 +73,8 @@ public class PlayerMovement : MonoBehaviour
         {
             dragon =  FindObjectOfType<DragonBoss>();
         }
-        AnimatorStateInfo dodgeAnimation = playerStats.anim.GetCurrentAnimatorStateInfo(0);
         AnimatorStateInfo stateInfo = playerStats.anim.GetCurrentAnimatorStateInfo(0);
-        bool isDodging = dodgeAnimation.IsName("Dodge");
+        bool isDodging = stateInfo.IsName("Dodge");
         bool isJumping = stateInfo.IsName("Jump");
         bool dodge = Input.GetKeyDown(KeyCode.Q);
 
