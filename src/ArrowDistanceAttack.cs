@@ -33,10 +33,10 @@ public class ArrowDistanceAttack : MonoBehaviour
                 hitSomething = true;
                 gameObject.transform.parent = collision.transform;
                 Stick();
-                IDamageable IDamageable = collision.transform.GetComponent<IDamageable>();
-                if (IDamageable != null)
+                IDamageable damageable = collision.transform.GetComponent<IDamageable>();
+                if (damageable != null)
                 {
-                    IDamageable.takeDamage(playerStats.distanceDamage);
+                    damageable.takeDamage(playerStats.distanceDamage);
                 }
                 StartCoroutine(Disappear());
                 

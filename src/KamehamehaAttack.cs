@@ -43,9 +43,9 @@ public class KamehamehaAttack : MonoBehaviour
 
         foreach(GameObject player in players){
             if(player.name == "Body"){
-                ParticleSystem.TriggerModule f = transform.GetComponent<ParticleSystem>().trigger;
-                f.enabled = true;
-                f.SetCollider(0, player.GetComponent<Transform>());
+                ParticleSystem.TriggerModule trigger = transform.GetComponent<ParticleSystem>().trigger;
+                trigger.enabled = true;
+                trigger.SetCollider(0, player.GetComponent<Transform>());
             }   
         }
     }

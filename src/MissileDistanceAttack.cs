@@ -24,10 +24,10 @@ public class MissileDistanceAttack : MonoBehaviour
     {
         if (collision.collider.tag == "Enemy")
         {
-            IDamageable IDamageable = collision.transform.GetComponent<IDamageable>();
-            if (IDamageable != null)
+            IDamageable damageable = collision.transform.GetComponent<IDamageable>();
+            if (damageable != null)
             {
-                IDamageable.takeDamage(playerStats.distanceDamage);
+                damageable.takeDamage(playerStats.distanceDamage);
             }
             Dissapear();
         }
