@@ -30,7 +30,7 @@ public class DemonKingBoss : MonoBehaviour
     private int punchDamage = 25;
     private int tiredPunchDamage = 15;
     private int hookDamage = 35;
-    private int quarterPlayerHealth;
+    private int instaKillHealth;
 
     private float distance;
     private int randomAtk;
@@ -112,7 +112,7 @@ public class DemonKingBoss : MonoBehaviour
             anim.SetBool("StartMoving", true);
             // The finishing-move threshold is 15 percent of max health in integer math, so a max
             // health of 200 gives 15 * 200 / 100 = 30.
-            quarterPlayerHealth = 15 * playerStats.maxHealth / 100;
+            instaKillHealth = 15 * playerStats.maxHealth / 100;
             demonKingBossHealth.healthBar.SetActive(true);
             isMoving = true;
 
@@ -130,7 +130,7 @@ public class DemonKingBoss : MonoBehaviour
         // player resets the speed to 4 and allows attacks. A player with no lives left makes the
         // boss sit and hides its bar. A player who died with lives left makes the boss creep at
         // 0.5 while attacks resume.
-        if(playerHealth.currentHealth <= quarterPlayerHealth && playerHealth.currentHealth > 0 && playerHealth.livesLeft == 1){
+        if(playerHealth.currentHealth <= instaKillHealth && playerHealth.currentHealth > 0 && playerHealth.livesLeft == 1){
             mainCamera.SetActive(false);
             instaKillCamera.SetActive(true);
             anim.SetTrigger("InstaKill");
@@ -261,7 +261,7 @@ IEnumerator Dash(){
         // damage is dealt to the cached player health once per collider found.
         Collider[] playersHit = Physics.OverlapSphere(meleeAttackPoint.position, attackRange, playerLayer);
 
-        foreach(Collider playerGameObject in playersHit)
+        foreach(Collider playerCollider in playersHit)
         {
             playerHealth.takeDamage(damage);
         }

@@ -13,7 +13,7 @@ public class EnemyHealth : MonoBehaviour, IDamageable, ISaveable
   
     [SerializeField] public int maxHealth = 100;
     public int currentHealth;
-    private GameObject cameraPos;
+    private GameObject mainCamera;
     private PlayerLeveling playerLevel;
     private bool isDead;
     private AudioManager audioManager;
@@ -25,14 +25,14 @@ public class EnemyHealth : MonoBehaviour, IDamageable, ISaveable
         slider.value = currentHealth;
         anim = GetComponent<Animator>();
         playerLevel = GameObject.FindObjectOfType<PlayerLeveling>();
-        cameraPos = GameObject.FindGameObjectsWithTag("MainCamera")[0];
+        mainCamera = GameObject.FindGameObjectsWithTag("MainCamera")[0];
         audioManager = GameObject.FindObjectOfType<AudioManager>();
     }
 
     void Update()
     {
         if (healthBar != null) {
-            healthBar.transform.LookAt(cameraPos.transform);
+            healthBar.transform.LookAt(mainCamera.transform);
         }
     }
 
@@ -52,13 +52,13 @@ public class EnemyHealth : MonoBehaviour, IDamageable, ISaveable
             {
                 isDead = true;
                 particleBloodEffect.SetActive(true);
-                if (TryGetComponent(out EnemyMelee enemy))
+                if (TryGetComponent(out EnemyMelee enemyMelee))
                 {
-                    enemy.imDead = true;
+                    enemyMelee.imDead = true;
                 }
-                else if (TryGetComponent(out EnemyDistance enemy2))
+                else if (TryGetComponent(out EnemyDistance enemyDistance))
                 {
-                    enemy2.imDead = true;
+                    enemyDistance.imDead = true;
                 }
                 else if (TryGetComponent(out MonkeyBoss monkeyBoss))
                 {
