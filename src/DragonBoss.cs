@@ -46,7 +46,7 @@ public class DragonBoss : MonoBehaviour, ISaveable
         collider.SetActive(false);
         // The bar counts the remaining baby dragons rather than hit points, starting at 3.
         dragonsLeft = 3;
-        slider.maxValue = 3;
+        slider.maxValue = dragonsLeft;
         slider.value = slider.maxValue;
         healthBar.SetActive(false);
         fireAudio.volume = PlayerPrefsController.GetEnemiesVolume();
